@@ -74,11 +74,11 @@ public class InterceptMapInput : MonoBehaviour
     /// </summary>
     private void DeselectAircraft()
     {
-        OnlineMapsControlBase.instance.DeselectAircraft();
+        OnlineMapsControlBase.instance.GetComponent<MapAircraftMarkers>().DeselectCurrentAircraft();
     }
 
     private void SelectRandomAircraft()
     {
-        OnlineMapsControlBase.instance.SelectRandomAircraft();
+        OnlineMapsControlBase.instance.GetComponent<MapAircraftMarkers>().SelectRandomAircraft();
     }
 }
