@@ -62,6 +62,7 @@ public class MapAircraftMarkers : MonoBehaviour
         Selector.OnExitFocus += OnExitFocus;
         TestInputBroadcaster.ExitFocus += OnExitFocus;
         InterceptMapInput.ChangeMapPosition += OnChangeMapPosition;
+        TestInputBroadcaster.OnHome += ToggleHelpMenu;
     }
 
     void OnDisable()
@@ -70,6 +71,7 @@ public class MapAircraftMarkers : MonoBehaviour
         Selector.OnExitFocus -= OnExitFocus;
         TestInputBroadcaster.ExitFocus -= OnExitFocus;
         InterceptMapInput.ChangeMapPosition -= OnChangeMapPosition;
+        TestInputBroadcaster.OnHome -= ToggleHelpMenu;
     }
 
     private void OnDestroy()

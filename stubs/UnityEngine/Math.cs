@@ -186,7 +186,7 @@ namespace UnityEngine
             get
             {
                 Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, this, Vector3.one);
-                float ex = (float)Math.Asin(Math.Clamp(-m[1, 2], -1, 1));
+                float ex = (float)Math.Atan2(-m[1, 2], Math.Sqrt(m[0, 2] * m[0, 2] + m[2, 2] * m[2, 2]));
                 float ey, ez;
                 if (Math.Abs(m[1, 2]) < 0.9999f)
                 {

@@ -72,6 +72,12 @@ namespace UnityEngine
             return (T)(Object)EngineLoop.Clone((GameObject)(Object)original);
         }
 
+        /// <summary>The active ones in the scene.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return EngineLoop.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToArray();
+        }
+
         public static void Destroy(Object obj)
         {
             DestroyImmediate(obj);
@@ -207,6 +213,11 @@ namespace UnityEngine
         {
             component = GetComponent<T>();
             return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
         }
 
         public T GetComponentInChildren<T>()
