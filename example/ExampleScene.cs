@@ -38,6 +38,9 @@ public static class ExampleScene
         mapDetail.currTimeText = Label(mapDetail.gameObject, "CurrTimeText");
         mapDetail.weatherText = Label(mapDetail.gameObject, "WeatherText");
         mapDetail.windText = Label(mapDetail.gameObject, "WindText");
+        // The weather and time-zone services' stand-in on this machine (stubs/WeatherServer)
+        mapDetail.weatherQueryBase = "http://127.0.0.1:8089/data/2.5/weather?";
+        mapDetail.timeZoneQueryBase = "http://127.0.0.1:8089/maps/api/timezone/json?";
 
         SelectedAircraftDetail selected = new GameObject("SelectedAircraftDetail", typeof(SelectedAircraftDetail)).GetComponent<SelectedAircraftDetail>();
         selected.callText = Label(selected.gameObject, "SelectedCallText");

@@ -13,6 +13,9 @@ using ZaldeVik;
 /// </summary>
 public static class Host
 {
+    /// <summary>Real time a frame takes; the program runs frames at Time.deltaTime, tests at once.</summary>
+    public static int frameMilliseconds;
+
     static float F(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
@@ -33,6 +36,7 @@ public static class Host
                 for (int i = int.Parse(words[1]); i > 0 && !Application.quitRequested; i--)
                 {
                     EngineLoop.RunFrame();
+                    System.Threading.Thread.Sleep(frameMilliseconds);
                 }
                 return;
             case "show":

@@ -9,6 +9,7 @@ public static class Program
 {
     public static void Main()
     {
+        Host.frameMilliseconds = (int)(Time.deltaTime * 1000);
         ExampleScene.Build();
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)

@@ -22,19 +22,21 @@ public class MapDetail : MonoBehaviour
     private bool wwwWeatherReady = true;                // www is ready for a request
     WeatherQueryResponse weatherResult;                 // weather API json response
     TimeZoneQueryResponse timeZoneResult;               // tmeZone API json response
-    private string weatherQueryBase = "http://api.openweathermap.org/data/2.5/weather?";
+    public string weatherQueryBase = "http://api.openweathermap.org/data/2.5/weather?";
     private string weatherQueryKey = "&units=imperial&appid=YOUR_OPENWEATHERMAP_APP_ID";
-    private string timeZoneQueryBase = "https://maps.googleapis.com/maps/api/timezone/json?";
+    public string timeZoneQueryBase = "https://maps.googleapis.com/maps/api/timezone/json?";
     private string timeZoneQueryKey = "&key=YOUR_GOOGLE_API_KEY";
     private string currQuery = "";
 
     /// <summary>
-    /// Only the coordinate label is refreshed here; the weather and time-zone updates are not
-    /// started from this entry point.
+    /// Refreshes the coordinate label and starts the weather and time-zone updates for the same
+    /// position.
     /// </summary>
     public void OnUpdateMapDetail(float lat, float lng)
     {
         UpdateLatLong(lat, lng);
+        OnUpdateWeather(lat, lng);
+        OnUpdateTimeZone(lat, lng);
     }
 
     // Called when weather API query is completed
@@ -188,12 +190,21 @@ public class MapDetail : MonoBehaviour
     }
 
     /// <summary>
-    /// Only shows UTC; the time-zone coroutine is not started from here.
+    /// Shows UTC until the time-zone answer arrives. Like the weather, the query is sent only
+    /// when no earlier request is pending.
     /// </summary>
     void OnUpdateTimeZone(float lat, float lng)
     {
         // Set the UTC time
         SetTimeToUTC();
+
+        if (wwwTimeZoneReady)
+        {
+            currQuery = timeZoneQueryBase + "location=" + lat + "," + lng
+                + "&timestamp=" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + timeZoneQueryKey;
+            timeZoneQueryCoroutine = UpdateTimeZone(currQuery);
+            StartCoroutine(timeZoneQueryCoroutine);
+        }
     }
     
     void UpdateLatLong(float lat, float lng)

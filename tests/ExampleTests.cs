@@ -1,5 +1,9 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -152,5 +156,36 @@ public class ExampleTests
         Run("frames 300");
         Assert.False(help.isVisible);
         Assert.True(help.transform.position.x < -19.9f);
+    }
+
+    [Fact]
+    public void MapDetailShowsTheNearestPlacesWeatherAndLocalTime()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        HttpListener server = WeatherServer.Start(port);
+        try
+        {
+            MapDetail detail = GameObject.Find("MapDetail").GetComponent<MapDetail>();
+            detail.weatherQueryBase = "http://127.0.0.1:" + port + "/data/2.5/weather?";
+            detail.timeZoneQueryBase = "http://127.0.0.1:" + port + "/maps/api/timezone/json?";
+            string zone = TimeZoneInfo.FindSystemTimeZoneById("America/Los_Angeles").StandardName;
+            for (int i = 0; i < 1000 && (Shown("WindText") == null || !Shown("CurrTimeText").EndsWith(zone)); i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+
+            Assert.Equal("San Mateo", Shown("LocationText"));
+            Assert.Equal("63°F Clear, 68% humidity", Shown("WeatherText"));
+            Assert.Equal("8 mph winds, 14 mph gusts", Shown("WindText"));
+            Assert.EndsWith(" " + zone, Shown("CurrTimeText"));
+        }
+        finally
+        {
+            server.Stop();
+        }
     }
 }
