@@ -210,7 +210,7 @@ public class InteractiveAircraft : ATCSelectable
             // Each group is read as latitude at offset 0, longitude at 1 and altitude at 3; offset
             // 2 is not read. The bound keeps i + 3 inside the array. Marker x is longitude and y
             // is latitude.
-            for (int i = 0; i < metadata.Cot.Length - cotInterval; i += cotInterval)
+            for (int i = 0; i <= metadata.Cot.Length - cotInterval; i += cotInterval)
             {
                 prevMarker = marker3D;
                 float lat = metadata.Cot[i];

@@ -146,7 +146,7 @@ public class MapAircraftMarkers : MonoBehaviour
         if (wwwReady)
         {
             // wwwReady is cleared while a request is in flight, so at most one runs at a time. It
-            // is set again only after a successful response.
+            // is set again once the response or its error has arrived.
             OnUpdateQuery();
         }
     }
@@ -290,14 +290,17 @@ public class MapAircraftMarkers : MonoBehaviour
             }
 
             result = JsonUtility.FromJson<AircraftList>(www.text);
-            MapAircrafts(result.acList);
-
-            wwwReady = true;
+            if (result != null && result.acList != null)
+            {
+                MapAircrafts(result.acList);
+            }
         }
         else
         {
             Debug.LogWarning("WWW request returned an error");
         }
+
+        wwwReady = true;
     }
 
     private void MapAircrafts(Aircraft[] acList)

@@ -86,14 +86,14 @@ public class MapDetail : MonoBehaviour
         {
             weatherResult = JsonUtility.FromJson<WeatherQueryResponse>(wwwWeather.text);
             UpdateWeatherText(weatherResult);
-            // The ready flag is restored only on success; after an error it stays false, so
-            // OnUpdateWeather starts no further weather requests.
-            wwwWeatherReady = true;
         }
         else
         {
             Debug.LogWarning("wwwWeather request returned an error");
         }
+
+        // Restored after an error too, so a later OnUpdateWeather can ask again.
+        wwwWeatherReady = true;
     }
     
     /// <summary>
@@ -140,7 +140,7 @@ public class MapDetail : MonoBehaviour
             DateTime zoneTime = TimeZoneInfo.ConvertTimeFromUtc(zoneTimeUTC, timeZone);
 
             // Update the text
-            SetText(currTimeText, zoneTime.ToShortTimeString() + " " + timeZone.StandardName);
+            SetText(currTimeText, zoneTime.ToShortTimeString() + " " + timeZoneName);
         }
         catch (TimeZoneNotFoundException)
         {
@@ -157,8 +157,8 @@ public class MapDetail : MonoBehaviour
     // Called when WWW call is completed
     IEnumerator UpdateTimeZone(string query)
     {
-        // Same single-request rule as the weather query: the flag returns to true only on a
-        // successful response.
+        // Same single-request rule as the weather query: the flag returns to true once the
+        // response or its error has arrived.
         wwwTimeZoneReady = false;
 
         wwwTimeZone = new WWW(query);
@@ -180,13 +180,13 @@ public class MapDetail : MonoBehaviour
                 // Update the time text field
                 UpdateTimeText(timeZoneResult.timeZoneId, timeZoneResult.timeZoneName);
             }
-
-            wwwTimeZoneReady = true;
         }
         else
         {
             Debug.LogWarning("wwwTimeZone request returned an error");
         }
+
+        wwwTimeZoneReady = true;
     }
 
     /// <summary>

@@ -24,10 +24,10 @@ public class PositionMap : MonoBehaviour
         // The same scale feeds the offset below, so the map's world size and its centring stay
         // consistent.
         transform.localScale = scale * Vector3.one;
-        // Half the scaled width, e.g. 1024 * 0.01 * 0.5 = 5.12 units. The same value is used on z,
-        // which assumes a square tileset.
+        // Half the scaled width on x, e.g. 1024 * 0.01 * 0.5 = 5.12 units, and half the scaled
+        // height on z.
         offset = pixelWidth * scale * 0.5f;
-        position = new Vector3(-offset, 0, offset);
+        position = new Vector3(-offset, 0, pixelHeight * scale * 0.5f);
         transform.position = position;
     }
 }

@@ -23,7 +23,7 @@ public class SelectedAircraftDetail : MonoBehaviour
         {
             UpdateLatLong(acMetadata.Lat, acMetadata.Long);
             SetTitle(callText, acMetadata.Call);
-            SetTitle(opText, acMetadata.Op);
+            SetTitle(opText, acMetadata.Op, "-");
             SetText(modelText, acMetadata.Mdl);
             // The unit suffix is appended before truncation, so it counts toward the 15-character
             // limit.
@@ -41,10 +41,11 @@ public class SelectedAircraftDetail : MonoBehaviour
         SetText(latlongText, latLongString);
     }
 
-    void SetTitle(Text textObject, string textString)
+    void SetTitle(Text textObject, string textString, string fallback = "unknown call sign")
     {
-        // Falls back to "unknown call sign" and is never truncated.
-        string trunc = string.IsNullOrEmpty(textString) ? "unknown call sign" : textString;
+        // Falls back to the given text, "unknown call sign" unless told otherwise, and is never
+        // truncated.
+        string trunc = string.IsNullOrEmpty(textString) ? fallback : textString;
 
         if (textObject != null)
         {

@@ -32,15 +32,13 @@ public class WeatherInfo : MonoBehaviour
         www = new WWW(query);
         yield return www;
 
-        if (string.IsNullOrEmpty(www.error))
-        {
-            // Like MapDetail, an error leaves wwwReady false, so no later request is started.
-            wwwReady = true;
-        }
-        else
+        if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogWarning("WWW request returned an error");
         }
+
+        // Like MapDetail, an error restores wwwReady too, so a later request can start.
+        wwwReady = true;
     }
 
     public void OnUpdateWeather(float lat, float lng)

@@ -171,7 +171,8 @@ public class ExampleTests
             MapDetail detail = GameObject.Find("MapDetail").GetComponent<MapDetail>();
             detail.weatherQueryBase = "http://127.0.0.1:" + port + "/data/2.5/weather?";
             detail.timeZoneQueryBase = "http://127.0.0.1:" + port + "/maps/api/timezone/json?";
-            string zone = TimeZoneInfo.FindSystemTimeZoneById("America/Los_Angeles").StandardName;
+            TimeZoneInfo pacific = TimeZoneInfo.FindSystemTimeZoneById("America/Los_Angeles");
+            string zone = pacific.IsDaylightSavingTime(DateTime.UtcNow) ? pacific.DaylightName : pacific.StandardName;
             for (int i = 0; i < 1000 && (Shown("WindText") == null || !Shown("CurrTimeText").EndsWith(zone)); i++)
             {
                 EngineLoop.RunFrame();

@@ -75,6 +75,13 @@ public class ScriptTests
         AssertNear(new Vector3(1, 3, 2), camera.transform.position);
         Assert.Equal(3, camera.m_RenderKey);
         Assert.Equal(camera.m_RenderKey, core.m_SubmittedRenderKey);
+
+        camera.gameObject.SetActive(false);
+        EngineLoop.RunFrame();
+        camera.gameObject.SetActive(true);
+        EngineLoop.RunFrame();
+        Assert.Equal(5, camera.m_RenderKey);
+        Assert.Equal(camera.m_RenderKey, core.m_SubmittedRenderKey);
     }
 
     [Fact]
@@ -148,7 +155,7 @@ public class ScriptTests
     }
 
     [Fact]
-    public void PinchToTwoAndAHalfZoomsInByOne()
+    public void PinchToTwoAndAHalfZoomsInByOneAndBelowAHalfZoomsOutByOne()
     {
         OnlineMaps map = Map(typeof(UpdateZoomOnSmoothZoomProcessExample));
         map.zoom = 10;
@@ -162,6 +169,15 @@ public class ScriptTests
 
         Assert.Equal(11, map.zoom);
         AssertNear(Vector3.one * 1.25f, map.transform.localScale);
+
+        map.transform.position = new Vector3(1, 0, 0);
+        Input.touches[0] = new Touch { position = new Vector2(425, 500) };
+        Input.touches[1] = new Touch { position = new Vector2(575, 500) };
+        EngineLoop.RunFrame();
+
+        Assert.Equal(10, map.zoom);
+        AssertNear(Vector3.one * 0.75f, map.transform.localScale);
+        AssertNear(new Vector3(2, 0, 0), map.transform.position);
     }
 
     [Fact]

@@ -83,6 +83,11 @@ public class ZaldeVikCamera : MonoBehaviour
 
     protected virtual void OnEnable()
     {
+        // Deactivating the object stops its coroutines and Start runs only once, so the submission
+        // loop starts on every enable. It is started by name, so renaming SubmitRender breaks this
+        // call without a compile error.
+        StartCoroutine("SubmitRender");
+
         // If the core is not ready here, m_bInit stays false, and tracking updates and submissions
         // are skipped until the component is enabled again.
         ZaldeVikCore ccastarcore = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
@@ -149,19 +154,16 @@ public class ZaldeVikCamera : MonoBehaviour
 
     protected virtual void OnDisable()
     {
+        // Disabling only the component leaves coroutines running, so the loop is stopped here and
+        // OnEnable starts exactly one again.
+        StopCoroutine("SubmitRender");
+
         if (IsInitialized())
         {
             // Clearing the flag pauses tracking updates and frame submission until OnEnable runs
             // again.
             m_bInit = false;
         }
-    }
-
-    private IEnumerator Start ()
-    {
-        // The coroutine is started by name, so renaming SubmitRender breaks this call without a
-        // compile error.
-        yield return StartCoroutine("SubmitRender");
     }
 
     protected virtual void FixedUpdate()

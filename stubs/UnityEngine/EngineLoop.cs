@@ -218,6 +218,14 @@ namespace UnityEngine
             return c;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        {
+            foreach (Coroutine c in s_Coroutines.Where(c => c.m_Owner == owner && c.m_Name == name))
+            {
+                c.m_Done = true;
+            }
+        }
+
         static bool Advance(Coroutine c)
         {
             c.m_Frame = Time.frameCount;
@@ -324,6 +332,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
+        internal string m_Name;
         internal object m_Waiting;
         internal int m_Frame;
         internal bool m_Done;

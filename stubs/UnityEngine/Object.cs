@@ -326,7 +326,15 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo method = EngineLoop.FindMessage(GetType(), methodName);
-            return StartCoroutine((System.Collections.IEnumerator)method.Invoke(this, null));
+            Coroutine routine = StartCoroutine((System.Collections.IEnumerator)method.Invoke(this, null));
+            routine.m_Name = methodName;
+            return routine;
+        }
+
+        /// <summary>Stops this script's coroutines that were started by that method name.</summary>
+        public void StopCoroutine(string methodName)
+        {
+            EngineLoop.StopCoroutines(this, methodName);
         }
     }
 

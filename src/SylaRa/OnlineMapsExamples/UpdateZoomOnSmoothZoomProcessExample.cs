@@ -55,7 +55,8 @@ namespace SylaRa.OnlineMapsExamples
                 else if (t.localScale.x < 0.5f)
                 {
                     OnlineMapsControlBase.instance.ZoomOnPoint(-1, c);
-                    t.position = (originalPosition - t.position) * 2 + t.position;
+                    // Doubles the offset to match the doubled scale, so an offset of 5 becomes 10.
+                    t.position = (t.position - originalPosition) * 2 + originalPosition;
                     t.localScale *= 2;
                 }
             }
