@@ -18,7 +18,7 @@ public class ZaldeVikCamera : MonoBehaviour
     public bool m_bUseOriginRotationY = false;
     public bool m_bUseOriginRotationZ = false;
 
-    private Camera m_FinalCameara = null;
+    private Camera m_FinalCamera = null;
 
     // projection matrix
     public float m_flNear = 0.01f;
@@ -90,18 +90,18 @@ public class ZaldeVikCamera : MonoBehaviour
 
         // If the core is not ready here, m_bInit stays false, and tracking updates and submissions
         // are skipped until the component is enabled again.
-        ZaldeVikCore ccastarcore = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
-        if (ccastarcore == null || !ccastarcore.IsInitialized())
+        ZaldeVikCore core = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
+        if (core == null || !core.IsInitialized())
         {
             return;
         }
         
-        if(m_FinalCameara == null)
+        if(m_FinalCamera == null)
         {
-            m_FinalCameara = GetComponent<Camera>();
-            if(m_FinalCameara == null)
+            m_FinalCamera = GetComponent<Camera>();
+            if(m_FinalCamera == null)
             {
-                m_FinalCameara = gameObject.AddComponent<Camera>();
+                m_FinalCamera = gameObject.AddComponent<Camera>();
             }
         }
 
@@ -111,8 +111,8 @@ public class ZaldeVikCamera : MonoBehaviour
         m_CachedProjectionFrustum[0] = Utils.Frustum(-0.1f,0.1f,-0.1f,0.1f,0.1f,10.0f);
         m_CachedProjectionFrustum[1] = Utils.Frustum(-0.1f,0.1f,-0.1f,0.1f,0.1f,10.0f);
         m_CachedEyeMatrix = new Matrix4x4[2];
-        m_CachedEyeMatrix[0] = m_FinalCameara.worldToCameraMatrix;
-        m_CachedEyeMatrix[1] = m_FinalCameara.worldToCameraMatrix;
+        m_CachedEyeMatrix[0] = m_FinalCamera.worldToCameraMatrix;
+        m_CachedEyeMatrix[1] = m_FinalCamera.worldToCameraMatrix;
         m_CachedHeadMatrix = transform.worldToLocalMatrix;
 
         ViewFromScene = Matrix4x4.identity;
@@ -188,13 +188,13 @@ public class ZaldeVikCamera : MonoBehaviour
             // Waiting for end of frame makes the submission happen after this frame has rendered.
             yield return cachedWaitForEndOfFrame;
 
-            ZaldeVikCore ccastarcore = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
+            ZaldeVikCore core = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
 
-            if (ccastarcore == null)
+            if (core == null)
             {
                 continue;
             }
-            if (!ccastarcore.IsInitialized())
+            if (!core.IsInitialized())
             {
                 continue;
             }
@@ -203,7 +203,7 @@ public class ZaldeVikCamera : MonoBehaviour
                 continue;
             }
 
-            ccastarcore.SubmitFrameRenderResults(m_RenderKey);
+            core.SubmitFrameRenderResults(m_RenderKey);
         }
     }
 
@@ -214,12 +214,12 @@ public class ZaldeVikCamera : MonoBehaviour
 
     public virtual void ZaldeVikTrackingUpdate()
     {
-        ZaldeVikCore ccastarcore = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
-        if (ccastarcore == null)
+        ZaldeVikCore core = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
+        if (core == null)
         {
             return;
         }
-        if (!ccastarcore.IsInitialized())
+        if (!core.IsInitialized())
         {
             return;
         }
@@ -230,7 +230,7 @@ public class ZaldeVikCamera : MonoBehaviour
 
 		// The cached matrices below change only on valid tracking, so a lost pose holds its last
 		// valid value.
-		m_bTrackingValid = ccastarcore.GetGlassesResults(m_flNear, m_flFar, ref m_HeadMatrixInv, ref m_LeftRenderTransforms, ref m_RightRenderTransforms, ref m_RenderKey);
+		m_bTrackingValid = core.GetGlassesResults(m_flNear, m_flFar, ref m_HeadMatrixInv, ref m_LeftRenderTransforms, ref m_RightRenderTransforms, ref m_RenderKey);
         
         if (m_bTrackingValid)
         {
@@ -308,18 +308,18 @@ public class ZaldeVikCamera : MonoBehaviour
 
     private void SetCameraMatrices()
     {
-        m_FinalCameara.SetStereoViewMatrix(Camera.StereoscopicEye.Left, m_ViewMatrix[0]);
-        m_FinalCameara.SetStereoViewMatrix(Camera.StereoscopicEye.Right, m_ViewMatrix[1]);
+        m_FinalCamera.SetStereoViewMatrix(Camera.StereoscopicEye.Left, m_ViewMatrix[0]);
+        m_FinalCamera.SetStereoViewMatrix(Camera.StereoscopicEye.Right, m_ViewMatrix[1]);
 
-        m_FinalCameara.SetStereoProjectionMatrix(Camera.StereoscopicEye.Left, m_ProjectionMatrix[0]);
-        m_FinalCameara.SetStereoProjectionMatrix(Camera.StereoscopicEye.Right, m_ProjectionMatrix[1]);
+        m_FinalCamera.SetStereoProjectionMatrix(Camera.StereoscopicEye.Left, m_ProjectionMatrix[0]);
+        m_FinalCamera.SetStereoProjectionMatrix(Camera.StereoscopicEye.Right, m_ProjectionMatrix[1]);
 
-        m_FinalCameara.transform.position = m_HeadPosition;
-        m_FinalCameara.transform.rotation = m_HeadOrientation;
+        m_FinalCamera.transform.position = m_HeadPosition;
+        m_FinalCamera.transform.rotation = m_HeadOrientation;
 
-        m_FinalCameara.nearClipPlane = m_flNear;
-        m_FinalCameara.farClipPlane = m_flFar;
-        m_FinalCameara.fieldOfView = m_flFov;
+        m_FinalCamera.nearClipPlane = m_flNear;
+        m_FinalCamera.farClipPlane = m_flFar;
+        m_FinalCamera.fieldOfView = m_flFov;
     }
     /// <summary>
     /// Returns the raw head matrix, before world scale and scene transforms are applied.

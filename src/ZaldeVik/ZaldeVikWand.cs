@@ -15,8 +15,8 @@ public class ZaldeVikWand : MonoBehaviour
 
     protected virtual void Update()
     {
-        ZaldeVikCore ccastarcore = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
-        ZaldeVikControllerState state = ccastarcore.m_WandState;
+        ZaldeVikCore core = GuaranteedSingletonComponent<ZaldeVikCore>.Instance;
+        ZaldeVikControllerState state = core.m_WandState;
 
         m_PreviousButtons = m_Buttons;
         m_Buttons = state.m_buttons;
