@@ -49,11 +49,11 @@ public class DetailPanel : MonoBehaviour
     /// </summary>
     void SetTitle(Text textObject, string textString)
     {
-        string trunc = string.IsNullOrEmpty(textString) ? "N/A" : textString;
+        string title = string.IsNullOrEmpty(textString) ? "N/A" : textString;
 
         if (textObject != null)
         {
-            textObject.text = trunc;
+            textObject.text = title;
         }
     }
 

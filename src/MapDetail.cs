@@ -118,10 +118,10 @@ public class MapDetail : MonoBehaviour
     void SetTimeToUTC()
     {
         // Update the text to the UTC time
-        DateTime localTime = DateTime.UtcNow;
+        DateTime utcTime = DateTime.UtcNow;
         // Used whenever no zone can be resolved, so the clock always shows something, marked as
         // UTC.
-        SetText(currTimeText, localTime.ToShortTimeString() + " UTC");
+        SetText(currTimeText, utcTime.ToShortTimeString() + " UTC");
     }
 
     /// <summary>

@@ -45,11 +45,11 @@ public class SelectedAircraftDetail : MonoBehaviour
     {
         // Falls back to the given text, "unknown call sign" unless told otherwise, and is never
         // truncated.
-        string trunc = string.IsNullOrEmpty(textString) ? fallback : textString;
+        string title = string.IsNullOrEmpty(textString) ? fallback : textString;
 
         if (textObject != null)
         {
-            textObject.text = trunc;
+            textObject.text = title;
         }
     }
 
