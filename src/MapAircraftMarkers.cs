@@ -157,11 +157,11 @@ public class MapAircraftMarkers : MonoBehaviour
         {
             if (helpMenu.isVisible)
             {
-                helpMenu.GetComponent<HelpMenu>().Hide();
+                helpMenu.Hide();
             }
             else
             {
-                helpMenu.GetComponent<HelpMenu>().Show();
+                helpMenu.Show();
                 // Opening help also drops the current selection and its flight path.
                 OnExitFocus();
             }

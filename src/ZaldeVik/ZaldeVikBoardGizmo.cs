@@ -92,12 +92,9 @@ public class ZaldeVikBoardGizmo : MonoBehaviour
             // for now, always set this, even if it's identity (rather than doing nothing so we don't inadvertently transform the board based on a previous transform
             if (m_ARCamera.m_OriginTransform != null)
             {
-                Vector3 vOriginTranslation = Vector3.zero;
-                Quaternion qOriginRotation = Quaternion.identity;
-
                 if (m_ARCamera.m_bUseOriginTranslation)
                 {
-                    vOriginTranslation = m_ARCamera.m_OriginTransform.position;
+                    originTranslation = m_ARCamera.m_OriginTransform.position;
                 }
 
                 // Only the selected Euler axes of the origin rotation are kept; the others stay
@@ -108,10 +105,7 @@ public class ZaldeVikBoardGizmo : MonoBehaviour
                 if (m_ARCamera.m_bUseOriginRotationY) {vAxes.y = vOriginEulerAngles.y;}
                 if (m_ARCamera.m_bUseOriginRotationZ) {vAxes.z = vOriginEulerAngles.z;}
 
-                qOriginRotation = Quaternion.Euler(vAxes);
-                
-                originTranslation = vOriginTranslation;
-                originRotation = qOriginRotation;
+                originRotation = Quaternion.Euler(vAxes);
             }
             
             Matrix4x4 OriginMatrix = Matrix4x4.TRS(originTranslation, originRotation, Vector3.one);

@@ -37,7 +37,7 @@ namespace SylaRa.OnlineMapsExamples
                     // Created on first hover only and reused while the marker stays the tooltip
                     // marker.
                     tooltip = Instantiate(tooltipPrefab);
-                    (tooltip.transform as RectTransform).SetParent(container.transform);
+                    tooltip.transform.SetParent(container.transform);
                 }
 
                 Vector2 p = OnlineMapsControlBase.instance.GetScreenPosition(marker.position);
@@ -48,7 +48,7 @@ namespace SylaRa.OnlineMapsExamples
                 // A null camera fits a Screen Space - Overlay canvas; other canvas modes need
                 // their camera here.
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(container.transform as RectTransform, p, null, out localPoint);
-                (tooltip.transform as RectTransform).localPosition = localPoint;
+                tooltip.transform.localPosition = localPoint;
                 tooltip.GetComponentInChildren<Text>().text = marker.label;
 
             }
